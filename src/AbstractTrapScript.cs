@@ -1,0 +1,6 @@
+using System;
+
+public interface AbstractTrapScript {
+
+    void Activate(Action callback);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+public enum face { TOP, RIGHT, BOTTOM, LEFT };
+public enum CardinalDirection { RIGHT, LEFT, UP, DOWN }; 
+
+public enum SpawnMode { OnRandomInterval, OnActivate, OnButtonPress }
