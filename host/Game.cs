@@ -247,7 +247,6 @@ public static partial class Game
             Add<PreviousMenuOptionScript>(o, s => s.menuManager = manager),
             c => c.textTips = new[] { Label("CreditsText", c.transform, "made by the cats team\n\nthanks for playing", false) });
         manager.menus = new[] { main, stages, credits };
-        Add<ScreenFaderScript>(Obj("ScreenFader"), f => f.fadeOutTexture = new Texture2D(1, 1));
     }
 
     // A menu: its title text, sound and background, `lines` visible option texts and one option object for each name.

@@ -45,7 +45,7 @@ public static partial class Game
             Add<MovingPlatformScript>(platform);
             GameObject top = Obj("PlatformTop", 0, 0, platform.transform, Ground);
             Sprite(top, "moving platform");
-            Box(top, 1.2f, 0.25f);
+            Box(top, 1.2f, 0.5f);
 
             Vector2[] at = { new Vector2(-3, 2.5f), new Vector2(3, 2.5f), new Vector2(3, 1), new Vector2(-3, 1) };
             var nodes = new GameObject[at.Length];

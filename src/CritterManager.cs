@@ -1,5 +1,5 @@
 /*
- * Keeps a static count of live birds and bats, raised in their Start and lowered in OnDestroy.
+ * Keeps a static count of live birds, bats and dads, raised in their Start and lowered in OnDestroy.
  */
 using UnityEngine;
 

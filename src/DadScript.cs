@@ -1,6 +1,6 @@
 /*
  * A critter that dies to any explosion or melee trigger, leaving a blood particle burst and
- * lowering CritterManager's count when it is destroyed.
+ * raising CritterManager's count in Start and lowering it when it is destroyed.
  */
 using UnityEngine;
 
@@ -25,6 +25,11 @@ public class DadScript : AbstractExplosive {
 	{
 		if (col.GetComponent<MeleeAttack>() && alive)
 			Kill();
+	}
+	
+	void Start()
+	{
+		CritterManager.IncrementCritterCount();
 	}
 	
 	public void OnDestroy()

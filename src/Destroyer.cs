@@ -14,7 +14,7 @@ public class Destroyer : MonoBehaviour {
 		{
 			if ( col.GetComponent<Collider2D>().GetComponent<PlayerController>() )
 			{
-				col.GetComponent<Collider2D>().GetComponent<PlayerController>().Kill(hazardName, false, false);
+				col.GetComponent<Collider2D>().GetComponent<PlayerController>().Kill(hazardName, false, true);
 			}
 			else if ( col.GetComponent<Collider2D>().GetComponent<ItemCrateScript>() )
 			{

@@ -300,6 +300,11 @@ public class MenuScript : MonoBehaviour {
             }
         }
 
+        if (newActiveState) {
+            InitializeList();
+            allOptionsIndex = visibleOptionsIndex;
+        }
+
         foreach (Text t in visibleOptions) {
             t.enabled = newActiveState;
         }

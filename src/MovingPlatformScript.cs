@@ -16,9 +16,9 @@ public class MovingPlatformScript : MonoBehaviour
     
     void OnTriggerExit2D(Collider2D col)
     {
-        if(player_ref && col.gameObject == player_ref.gameObject)
+        if(col.GetComponent<PlayerController>())
         {
-            player_ref.EnableGravity();
+            col.GetComponent<PlayerController>().EnableGravity();
             Debug.Log("enabled gravity");
         }
     }

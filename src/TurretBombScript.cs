@@ -91,7 +91,9 @@ public class TurretBombScript : BombScript
         {
             Ray2D ray = new Ray2D(transform.position, targetPlayer.transform.position - transform.position);
             line.SetPosition(0, ray.origin);
+            Physics2D.queriesStartInColliders = false;
             RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, 6.0f, aimerLayerMask);
+            Physics2D.queriesStartInColliders = true;
             if (hit)
             {
                 Debug.Log(hit.collider.gameObject.name);
@@ -101,7 +103,9 @@ public class TurretBombScript : BombScript
 
             yield return new WaitForSeconds(2.0f);
 
+            Physics2D.queriesStartInColliders = false;
             hit = Physics2D.Raycast(ray.origin, ray.direction, 6.0f, aimerLayerMask);
+            Physics2D.queriesStartInColliders = true;
             if (hit && hit.collider.gameObject == targetPlayer)
             {
                 targetPlayer.GetComponent<PlayerController>().TakeExplosionDamage(targetPlayer.transform.position - transform.position, 50, this);

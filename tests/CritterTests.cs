@@ -89,7 +89,7 @@ public class CritterTests
     {
         Play.Scene(2);
         Play.StartMatch();
-        Assert.Equal(2, CritterManager.GetCritterCount());
+        Assert.Equal(3, CritterManager.GetCritterCount()); // two birds and the dad
 
         // a bomb goes off by a bird: blood where it was, one critter fewer
         BirdScript bird = Play.All<BirdScript>().First();
@@ -100,9 +100,9 @@ public class CritterTests
         Play.Frames(5);
         Assert.True(bird == null);
         Assert.True(BloodAt(at));
-        Assert.Equal(1, CritterManager.GetCritterCount());
+        Assert.Equal(2, CritterManager.GetCritterCount());
 
-        // a slash at the dad bursts him too, and his end lowers the count
+        // a slash at the dad bursts him too: the count is the live critters again
         GameObject dad = Play.Named("Dad");
         Put(Play.Player(2), dad.transform.position);
         Play.Frames(3);
@@ -112,7 +112,8 @@ public class CritterTests
         Play.Frames(3);
         Assert.True(dad == null);
         Assert.True(BloodAt(at));
-        Assert.Equal(0, CritterManager.GetCritterCount());
+        Assert.Equal(Play.All<BirdScript>().Count(), CritterManager.GetCritterCount());
+        Assert.Equal(1, CritterManager.GetCritterCount());
         Play.NoErrors();
     }
 

@@ -82,6 +82,15 @@ public class MenuTests
         Play.Press("Jump_1"); // stage select
         Play.Frames(1);
         Play.Press("DownArrow");
+        Play.Press("DownArrow");
+        Play.Press("DownArrow"); // "back", scrolled
+        Play.Press("Circle_1");
+        Play.Frames(1);
+        Play.Press("Jump_1"); // stage select again: from its first line
+        Play.Frames(1);
+        Assert.Equal(new[] { "backyard", "factory", "attic" }, Lines("StageSelectMenu"));
+        Assert.Equal(1, Highlighted("StageSelectMenu"));
+        Play.Press("DownArrow");
         Play.Press("Jump_1"); // factory
         Assert.Equal(2, Application.loadedLevel);
 

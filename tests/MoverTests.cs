@@ -250,11 +250,11 @@ public class MoverTests
 
         Transform platform = Play.Named("MovingPlatform").transform;
         platform.position = new Vector3(-1.5f, -3.625f, 0);
-        PlayerController p = Put(1, -1.5f, -3f);
+        PlayerController p = Put(1, -1.5f, -2.875f);
         Play.Wait(1);
         float risen = Pos(platform).y + 3.625f;
         Assert.True(risen > 1, "risen " + risen);
-        Assert.Equal(Pos(platform).y + 0.575f, Pos(p).y, 1);
+        Assert.InRange(Pos(p).y - Pos(platform).y, 0.7f, 0.72f); // standing on its top
         Assert.Equal(0, p.gravity);
         Play.NoErrors();
     }
@@ -267,16 +267,21 @@ public class MoverTests
         Play.Wait(0.5f); // the right ledge's bomb goes off
         Transform platform = Play.Named("MovingPlatform").transform;
         platform.position = new Vector3(-1.5f, -3.625f, 0);
-        PlayerController p = Put(1, -1.5f, -3f);
+        PlayerController p = Put(1, -1.5f, -2.875f), q = Put(2, -1.5f, -2.875f);
         Play.Wait(1.5f);
         Assert.Equal(0, p.gravity);
-        Play.Axis("Horizontal_1", -1);
+        Assert.Equal(0, q.gravity);
+        Play.Axis("Horizontal_1", -1); // both step off at once, to either side
+        Play.Axis("Horizontal_2", 1);
         Play.Wait(0.4f);
         Play.Axis("Horizontal_1", 0);
+        Play.Axis("Horizontal_2", 0);
         Assert.Equal(40, p.gravity);
+        Assert.Equal(40, q.gravity);
         Assert.Contains("enabled gravity", Play.lines);
         Play.Wait(1);
         Assert.Equal(-3.05f, Pos(p).y, 2);
+        Assert.Equal(-3.05f, Pos(q).y, 2);
         Play.NoErrors();
     }
 }

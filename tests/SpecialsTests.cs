@@ -360,6 +360,7 @@ public class SpecialsTests
         var line = turret.GetComponent<LineRenderer>();
         Assert.True(line.enabled);
         Assert.Equal(Color.green, line.startColor);
+        Assert.InRange(Vector2.Distance(line.GetPosition(1), P(2).transform.position), 0, 0.7f); // the line ends on the target
         Assert.Equal("IX", Play.Text("Lives2"));
         Play.Wait(1.5f);
         Assert.Equal("VIII", Play.Text("Lives2"));

@@ -117,6 +117,18 @@ public class TerrainTests
         Assert.False(bomb);
         Play.Wait(1);
         Assert.False(missile);
+
+        // a player still invincible after respawning falls the same way
+        PlayerController dead = Play.Player(1);
+        for (int i = 0; i < 20 && Play.Player(1) == dead; i++) Play.Wait(0.25f);
+        PlayerController respawned = Play.Player(1);
+        Assert.True(respawned.IsAlive());
+        respawned.transform.position = new Vector3(-6, -9, 0);
+        Play.Frames(1);
+        respawned.transform.position = new Vector3(-6, -15, 0);
+        Play.Frames(1);
+        Assert.False(respawned.IsAlive());
+        Assert.Equal("VII", Play.Text("Lives1"));
         Play.NoErrors();
     }
 
