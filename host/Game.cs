@@ -229,10 +229,9 @@ public static partial class Game
         GameObject managerObj = Obj("MenuManager", 0, 0, canvas.transform);
         MenuManagerScript manager = Add<MenuManagerScript>(managerObj, m => m.firstMenuActiveOnAwake = true);
 
-        var stageOptions = new List<MenuOptionInterface>();
         MenuScript main = Menu("MainMenu", canvas.transform, manager, 0, new[] { "stage select", "credits", "quit" }, 3, (o, i) =>
         {
-            if (i < 2) { var g = Add<GoToMenuOptionScript>(o, s => { s.goToMenuIndex = i + 1; s.menuManager = manager; }); return g; }
+            if (i < 2) return Add<GoToMenuOptionScript>(o, s => { s.goToMenuIndex = i + 1; s.menuManager = manager; });
             return Add<QuitGameOptionScript>(o);
         });
         var names = new List<string>();

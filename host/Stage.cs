@@ -41,7 +41,7 @@ public static partial class Game
         Add<Animator>(icon2);
         GameObject stats = Obj("MatchStats", 0, 0, hud.transform);
         Add<Image>(stats);
-        MatchStatsScript statsScript = Add<MatchStatsScript>(stats, s => { s.defaultFont = FontNamed("default"); s.suddenDeathFont = FontNamed("sudden death"); });
+        Add<MatchStatsScript>(stats, s => { s.defaultFont = FontNamed("default"); s.suddenDeathFont = FontNamed("sudden death"); });
         Text matchText = Label("MatchText", hud.transform);
         Add<TextAnimatorScript>(matchText.gameObject);
         Add<HUDReferencesScript>(cam, h =>

@@ -4,13 +4,6 @@ using Xunit;
 
 public class MoverTests
 {
-    static PlayerController Put(int num, float x, float y)
-    {
-        PlayerController p = Play.Player(num);
-        p.transform.position = new Vector3(x, y, 0);
-        return p;
-    }
-
     static BombScript DropBomb(float x, float y)
     {
         BombScript b = Play.Spawn("Bomb", x, y).GetComponent<BombScript>();
@@ -19,13 +12,6 @@ public class MoverTests
     }
 
     static Vector3 Pos(Component c) { return c.transform.position; }
-
-    static float Peak(Component c, float seconds)
-    {
-        float top = Pos(c).y;
-        for (int i = 0; i < seconds * 60; i++) { Play.Frames(1); top = Mathf.Max(top, Pos(c).y); }
-        return top;
-    }
 
     static bool Played(string clip) { return AudioSource.played.Any(c => c.name == clip); }
 
@@ -47,7 +33,7 @@ public class MoverTests
         float floorY = Pos(p).y;
         p.SetAmountToMove(0, 1, 20); // a push up as high as a spring's
         Assert.Equal(20, p.GetAmountToMove().y);
-        Assert.True(Peak(p, 1.5f) - floorY > 4.5f);
+        Assert.True(Play.Peak(p, 1.5f) - floorY > 4.5f);
         Assert.Equal(floorY, Pos(p).y, 2);
 
         p.CallMove(0, 1, 1); // carried up: no gravity; carried otherwise: gravity back
@@ -64,15 +50,15 @@ public class MoverTests
         Play.Scene(1);
         Play.StartMatch();
         var spring = Play.Named("Spring").GetComponent<Animator>();
-        PlayerController p = Put(1, -5, 1);
+        PlayerController p = Play.Put(1, -5, 1);
         for (int i = 0; i < 60 && !spring.GetBool("extend"); i++) Play.Frames(1);
         Assert.True(spring.GetBool("extend"));
         Assert.True(Played("boing"));
-        Assert.True(Peak(p, 0.3f) > 2.9f); // up to the ceiling, from a drop of one
+        Assert.True(Play.Peak(p, 0.3f) > 2.9f); // up to the ceiling, from a drop of one
         Assert.False(spring.GetBool("extend"));
 
         BombScript b = DropBomb(-5, 1.5f);
-        Assert.True(Peak(b, 1f) > 2.5f);
+        Assert.True(Play.Peak(b, 1f) > 2.5f);
         Play.NoErrors();
     }
 
@@ -81,7 +67,7 @@ public class MoverTests
     {
         Play.Scene(1);
         Play.StartMatch();
-        PlayerController p = Put(1, -6.6f, 0);
+        PlayerController p = Play.Put(1, -6.6f, 0);
         Play.Wait(0.3f);
         float ledgeY = Pos(p).y;
         Play.Axis("Horizontal_1", 1); // walking onto it: nothing
@@ -92,7 +78,7 @@ public class MoverTests
         Assert.Equal(ledgeY, Pos(p).y, 2);
         Assert.False(Played("boing"));
         Play.Press("Jump_1"); // a hop out of it lands back in it: bounced
-        Assert.True(Peak(p, 1f) > 3f);
+        Assert.True(Play.Peak(p, 1f) > 3f);
         Assert.True(Played("boing"));
         Play.NoErrors();
     }
@@ -102,11 +88,11 @@ public class MoverTests
     {
         Play.Scene(1);
         Play.StartMatch();
-        PlayerController p = Put(2, 5.4f, -3f);
+        PlayerController p = Play.Put(2, 5.4f, -3f);
         Play.Wait(0.3f);
         Assert.True(Pos(p).x > 6, "carried " + Pos(p).x);
         Assert.Equal(-3.05f, Pos(p).y, 2);
-        Assert.True(Peak(p, 2f) > 0.5f); // lifted out over the top of the lift
+        Assert.True(Play.Peak(p, 2f) > 0.5f); // lifted out over the top of the lift
         Assert.True(Pos(p).x > 7.9f);
 
         BombScript b = DropBomb(5.6f, -2.5f);
@@ -120,7 +106,7 @@ public class MoverTests
     {
         Play.Scene(1);
         Play.StartMatch();
-        PlayerController p = Put(2, 5.6f, -1.5f); // falling over the conveyor: not carried until it lands
+        PlayerController p = Play.Put(2, 5.6f, -1.5f); // falling over the conveyor: not carried until it lands
         for (int i = 0; i < 10; i++) { Play.Frames(1); Assert.Equal(5.6f, Pos(p).x); }
         Play.Wait(0.3f);
         Assert.True(Pos(p).x > 5.5f);
@@ -139,7 +125,7 @@ public class MoverTests
         Play.Scene(3);
         Play.StartMatch();
         Play.Wait(0.5f); // the right ledge's bomb goes off
-        PlayerController p = Put(1, -5.4f, -3f);
+        PlayerController p = Play.Put(1, -5.4f, -3f);
         Play.Axis("Horizontal_1", -1);
         Play.Wait(0.2f);
         Play.Axis("Horizontal_1", 0);
@@ -162,7 +148,7 @@ public class MoverTests
         Play.Scene(3);
         Play.StartMatch();
         Play.Wait(0.5f); // the right ledge's bomb goes off
-        PlayerController p = Put(2, 4.7f, -3f); // steps into the right portal: out at the left one
+        PlayerController p = Play.Put(2, 4.7f, -3f); // steps into the right portal: out at the left one
         Play.Frames(2);
         Assert.Equal(-6.5f, Pos(p).x, 2);
         Play.Wait(1);
@@ -194,7 +180,7 @@ public class MoverTests
         Play.Scene(2);
         Play.StartMatch();
         Assert.Equal("1100", States());
-        PlayerController p1 = Put(1, -3, 1.2f);
+        PlayerController p1 = Play.Put(1, -3, 1.2f);
         Play.Wait(0.3f);
         Assert.Equal(1.15f, Pos(p1).y, 2); // stands on its platform
         Play.Press("Circle_1");
@@ -204,7 +190,7 @@ public class MoverTests
         Play.Press("Circle_2");
         Assert.Equal("0000", States());
 
-        Put(2, -3, 0.5f); // in the place of player 1's platform: it cannot come back
+        Play.Put(2, -3, 0.5f); // in the place of player 1's platform: it cannot come back
         Play.Press("Circle_1");
         Assert.Equal("0000", States());
         Assert.Equal("obstruction", Play.Named("TogglePlatforms").GetComponent<AudioSource>().lastPlayed.name);
@@ -250,7 +236,7 @@ public class MoverTests
 
         Transform platform = Play.Named("MovingPlatform").transform;
         platform.position = new Vector3(-1.5f, -3.625f, 0);
-        PlayerController p = Put(1, -1.5f, -2.875f);
+        PlayerController p = Play.Put(1, -1.5f, -2.875f);
         Play.Wait(1);
         float risen = Pos(platform).y + 3.625f;
         Assert.True(risen > 1, "risen " + risen);
@@ -267,7 +253,7 @@ public class MoverTests
         Play.Wait(0.5f); // the right ledge's bomb goes off
         Transform platform = Play.Named("MovingPlatform").transform;
         platform.position = new Vector3(-1.5f, -3.625f, 0);
-        PlayerController p = Put(1, -1.5f, -2.875f), q = Put(2, -1.5f, -2.875f);
+        PlayerController p = Play.Put(1, -1.5f, -2.875f), q = Play.Put(2, -1.5f, -2.875f);
         Play.Wait(1.5f);
         Assert.Equal(0, p.gravity);
         Assert.Equal(0, q.gravity);

@@ -56,6 +56,22 @@ public static class Play
         return p == null ? null : p.GetComponent<PlayerController>();
     }
 
+    // Moves player `num` to (x, y).
+    public static PlayerController Put(int num, float x, float y)
+    {
+        PlayerController p = Player(num);
+        p.transform.position = new Vector3(x, y, 0);
+        return p;
+    }
+
+    // The highest y that `c` reaches over the next `seconds`.
+    public static float Peak(Component c, float seconds)
+    {
+        float top = c.transform.position.y;
+        for (int i = 0; i < seconds * 60; i++) { Frames(1); top = Mathf.Max(top, c.transform.position.y); }
+        return top;
+    }
+
     public static T Find<T>() where T : Component { return All<T>().FirstOrDefault(); }
     public static IEnumerable<T> All<T>() where T : Component
     {

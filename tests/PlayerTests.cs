@@ -4,13 +4,6 @@ using Xunit;
 
 public class PlayerTests
 {
-    static float Peak(PlayerController p, float seconds)
-    {
-        float top = p.transform.position.y;
-        for (int i = 0; i < seconds * 60; i++) { Play.Frames(1); top = Mathf.Max(top, p.transform.position.y); }
-        return top;
-    }
-
     [Fact]
     public void J10_Movement()
     {
@@ -39,11 +32,11 @@ public class PlayerTests
         Play.Press("Jump_1");
         Assert.Equal(1, anim.GetInteger("Y_velocity"));
         Assert.Contains(Play.All<DustEffectScript>(), d => d.GetComponent<SpriteRenderer>().enabled);
-        float tap = Peak(p, 1f) - floorY;
+        float tap = Play.Peak(p, 1f) - floorY;
         Assert.Equal(floorY, p.transform.position.y, 2);
         Assert.Equal(0, anim.GetInteger("Y_velocity"));
         Play.Hold("Jump_1");
-        float held = Peak(p, 1f) - floorY;
+        float held = Play.Peak(p, 1f) - floorY;
         Play.Release("Jump_1");
         Play.Frames(1);
         Assert.True(held > tap && tap > 0.1f, tap + " " + held);

@@ -4,7 +4,6 @@ using Xunit;
 
 public class TrapTests
 {
-    static void Put(int player, float x, float y) { Play.Player(player).transform.position = new Vector3(x, y, 0); }
     static BombScript[] Bombs(float x) { return Play.All<BombScript>().Where(b => Mathf.Abs(b.transform.position.x - x) < 1).ToArray(); }
 
     [Fact]
@@ -54,9 +53,9 @@ public class TrapTests
         Assert.Equal(new Vector3(-8, 2.5f, 0), saw.position);
         Assert.True(laser.GetBool("on"));
 
-        Put(1, -8, -3.05f);
+        Play.Put(1, -8, -3.05f);
         Play.Frames(2);
-        Put(1, -3, -3.05f);
+        Play.Put(1, -3, -3.05f);
         Assert.False(laser.GetBool("on"));
         Color beam = Play.Named("TripLaserSaw").GetComponent<LineRenderer>().startColor;
         Assert.True(beam.g == 1 && beam.r == 0);
@@ -106,7 +105,7 @@ public class TrapTests
         // when activated by its trip laser: cooked and thrown down the beam
         Play.Scene(2);
         Play.StartMatch();
-        Put(2, 8, -3.05f);
+        Play.Put(2, 8, -3.05f);
         Play.Frames(2);
         BombScript thrown = Bombs(8).Single();
         Assert.True(thrown.GetThrown());
@@ -145,7 +144,7 @@ public class TrapTests
         Play.Scene(1);
         Play.StartMatch();
         Animator spikes = Play.Named("SpikeTrap").GetComponent<Animator>();
-        Put(2, -7, -0.3f);
+        Play.Put(2, -7, -0.3f);
         Play.Frames(2);
         Assert.True(spikes.GetBool("warning"));
         Assert.False(spikes.GetBool("lethal"));

@@ -17,8 +17,7 @@ namespace UnityEngine
         public int layer;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        internal GameObject(string name, bool wakeNow)
+        public GameObject(string name)
         {
             this.name = name;
             ownTransform = (Transform)AddComponentRaw(typeof(Transform));

@@ -56,7 +56,7 @@ namespace UnityEngine
 
         static GameObject CopyHierarchy(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name, false);
+            var copy = new GameObject(source.name);
             copy.tag = source.tag;
             copy.layer = source.layer;
             copy.SetActiveRaw(source.activeSelf);
