@@ -183,7 +183,7 @@ public class BatScript : AbstractExplosive {
                     }
 
                     currentSpeedY = IncrementTowards(currentSpeedY, moveY, accelerationY);
-                    if (Mathf.Abs(transform.position.x - startingPoint.x) >= maxDistance)
+                    if (Mathf.Abs(transform.position.y - startingPoint.y) >= maxDistance)
                     {
                         currentSpeedY = -currentSpeedY;
                     }

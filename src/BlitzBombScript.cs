@@ -74,7 +74,7 @@ public class BlitzBombScript : BombScript
             if (p.GetComponent<PlayerController>())
             {
                 playerController = p.GetComponent<PlayerController>();
-                if ((playerController.GetCurrentSpecial() == null || playerController.GetCurrentSpecial() == !this.gameObject || playerController.GetSpecialStock() == 0))
+                if ((playerController.GetCurrentSpecial() == null || !(playerController.GetCurrentSpecial() is BlitzBombScript) || playerController.GetSpecialStock() == 0))
                 {
                     fuseTimer = timeToDetonate;
                     fuseStarted = true;

@@ -504,7 +504,7 @@ public class BombScript : AbstractExplosive
     // IncrementNumHits increments the number of times the bomb has hit a wall or object and rebounded from it
     public void IncrementNumHits()
     {
-        if (numHits <= 2) {
+        if (numHits < 2) {
             numHits++;
         }
     }

@@ -27,7 +27,7 @@ public class BombSpawnerScript : MonoBehaviour, AbstractTrapScript
             SpawnBomb();
         }
 
-        if (spawnMode == SpawnMode.OnRandomInterval)
+        if (spawnMode == SpawnMode.OnRandomInterval && !spawnOnPlay)
         {
             StartCoroutine(StartSpawnTime(Random.Range(minSpawnTime, maxSpawnTime)));
         }

@@ -19,9 +19,9 @@ public class BoxScript : MonoBehaviour {
         if (GetComponent<BoxCollider2D>())
         {
             var collider = GetComponent<BoxCollider2D>();
-            this.centrePosition = collider.transform.position;
-            this.width = collider.size.x;
-            this.height = collider.size.y;
+            this.centrePosition = collider.transform.TransformPoint(collider.offset);
+            this.width = collider.size.x * Mathf.Abs(collider.transform.lossyScale.x);
+            this.height = collider.size.y * Mathf.Abs(collider.transform.lossyScale.y);
         }
         else
         {
@@ -35,8 +35,8 @@ public class BoxScript : MonoBehaviour {
         
 	}
 
-	// Update is called once per frame
-	void Update () {
+	// OnGUI is called for each GUI event, where GUI functions may be called
+	void OnGUI () {
         // Pressing D logs a message and sets a one-pixel red texture as the GUI box background,
         // then draws a box at the stored centre and size.
         if (Input.GetKeyDown(KeyCode.D))
@@ -125,7 +125,7 @@ public class BoxScript : MonoBehaviour {
     /// <summary>
     /// Holds one edge as two copied end points.
     /// </summary>
-    public class Wall : MonoBehaviour
+    public class Wall
     {
         public Vector2[] points;
 

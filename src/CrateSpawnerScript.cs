@@ -47,6 +47,10 @@ public class CrateSpawnerScript : MonoBehaviour
         {
             SpawnCrate();
         }
+        else
+        {
+            StartCoroutine(StartSpawnTime(spawnTime));
+        }
     }
 
 

@@ -1,8 +1,8 @@
 /*
  * Keeps spawn points stocked with random critter prefabs, capped by CritterManager's global count.
- * Awake fills every point at once. Update then recomputes how many are missing, waits a random
- * delay and fills the first empty point with a child instance. A point counts as empty once its
- * recorded critter is destroyed, because destroyed objects compare equal to null.
+ * Awake fills the points at once, up to maxCritters. Update then recomputes how many are missing,
+ * waits a random delay and fills the first empty point with a child instance. A point counts as empty
+ * once its recorded critter is destroyed, because destroyed objects compare equal to null.
  */
 using UnityEngine;
 
@@ -102,7 +102,7 @@ public class CritterSpawnerScript : MonoBehaviour
 		{
 			//only spawn until max critters has been reached
 			spawnerIndex = i;
-			if (CritterManager.GetCritterCount() <= maxCritters)
+			if (CritterManager.GetCritterCount() + i < maxCritters)
 			{
 				critterInstance = Instantiate( critters[Random.Range(0, critters.Length ) ], 
 						spawnPoints[spawnerIndex].transform.position, spawnPoints[spawnerIndex].transform.rotation )as GameObject;

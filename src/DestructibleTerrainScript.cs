@@ -53,7 +53,7 @@ public class DestructibleTerrainScript : AbstractExplosive {
 		{		
 			if (tiles == null) 
 			{
-				Debug.Log (gameObject.name + " ID: " + id);
+				Debug.Log (gameObject.name + " ID: " + objID);
 			}
 			
 			// Example: dmg 50 with resistance 1 gives 50, so condition 100 becomes 50; the first
@@ -110,6 +110,7 @@ public class DestructibleTerrainScript : AbstractExplosive {
 		// before the deferred Destroy runs.
 		GetComponent<BoxCollider2D>().enabled = false;
 		GetComponent<SpriteRenderer>().enabled = false;
+		enabled = false;
 		emitter = (GameObject)Instantiate(emitter, transform.position, transform.rotation);
 		emitter.GetComponent<DebrisScript>().StartBurst();
 		Destroy(gameObject);

@@ -49,19 +49,19 @@ public class DrawColliders : MonoBehaviour {
 			// (2,3), size (4,2) and zero offset give top-left (0,4) and bottom-right (4,2).
 			Vector3 cornerTL = new Vector3(trans.position.x - box.size.x/2f + xoff, 
 			                            trans.position.y + box.size.y/2f + yoff, 
-			                            0 + xoff);
+			                            0);
 			
 			Vector3 cornerBL = new Vector3(trans.position.x - box.size.x/2f + xoff, 
 			                            trans.position.y - box.size.y/2f + yoff, 
-			                            0 + xoff);
+			                            0);
 			
 			Vector3 cornerBR = new Vector3(trans.position.x + box.size.x/2f + xoff, 
 			                            trans.position.y - box.size.y/2f + yoff, 
-			                            0 + xoff);
+			                            0);
 
 			Vector3 cornerTR = new Vector3(trans.position.x + box.size.x/2f + xoff, 
 			                            trans.position.y + box.size.y/2f + yoff, 
-			                            0 + xoff);
+			                            0);
 
 			// Edges run corner to corner around the box and end back at the top-left.
 			Gizmos.color = Color.white;

@@ -378,7 +378,7 @@ public class GameManagerScript : MonoBehaviour {
 		for(int i=0; i < playerLives.Length; ++i) {
 		  playerLives[i]++;
 			HUD_Lives_All[i].GetComponentInChildren<Text>().text = IntToRomanNumeral(playerLives[i]);
-			Respawn(i+1);
+			StartCoroutine(Respawn(i+1));
 		}
 		
 		paused = false;

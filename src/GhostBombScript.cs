@@ -85,11 +85,11 @@ public class GhostBombScript : BombScript
         {
             //check to see if given player is thrower and if they're allowed to be targeted
             //check to see if targetPlayer is already set
-            if ((p != player || (p == player && canChaseThrower)) && targetPlayer == null || player == null)
+            if ((p != player || (p == player && canChaseThrower) || player == null) && targetPlayer == null)
             {
                 if (p.GetComponent<PlayerController>().IsAlive())
                 {
-                    if (!ghostWooSource.isPlaying)
+                    if (ghostWooSource != null && !ghostWooSource.isPlaying)
                     {
                         ghostWooSource.Play();
                     }

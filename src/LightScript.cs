@@ -158,7 +158,7 @@ public class LightScript : MonoBehaviour
             }
             
             RaycastHit2D hit = 
-                Physics2D.Raycast(transform.localPosition, 
+                Physics2D.Raycast(transform.position, 
                                   vert[j].GetPoint() - (Vector2)transform.position, 
                                   radius, 
                                   checkMask);
@@ -182,8 +182,8 @@ public class LightScript : MonoBehaviour
                     {
                         vertex2 = vert[j];
                         Triangle newMesh = new Triangle();
-                        newMesh.Initialize(vertex1Prime.GetPoint(), vertex2.GetPoint(),transform.localPosition);
-                        mesh.Add(newMesh); //vertex1Prime - vertex2 - transform.localPosition
+                        newMesh.Initialize(vertex1Prime.GetPoint(), vertex2.GetPoint(),transform.position);
+                        mesh.Add(newMesh); //vertex1Prime - vertex2 - transform.position
                         vertex1 = vertex2;
                         vertex1Prime = null;
                     }
@@ -192,8 +192,8 @@ public class LightScript : MonoBehaviour
                     {
                         vertex2 = vert[j];
                         Triangle newMesh = new Triangle();
-                        newMesh.Initialize(vertex1.GetPoint(), vertex2.GetPoint(), transform.localPosition);
-                        mesh.Add(newMesh); //vertex1 - vertex2 - transform.localPosition
+                        newMesh.Initialize(vertex1.GetPoint(), vertex2.GetPoint(), transform.position);
+                        mesh.Add(newMesh); //vertex1 - vertex2 - transform.position
                         vertex1 = vertex2;
                         vertex1Prime = null;
                     }
@@ -228,27 +228,27 @@ public class LightScript : MonoBehaviour
                         
                         Physics2D.queriesStartInColliders = false;
                         RaycastHit2D closerToTransformHit = 
-                            Physics2D.Raycast(closerToTransform.GetPoint(), closerToTransform.GetPoint() - (Vector2)transform.position, checkMask); 
+                            Physics2D.Raycast(closerToTransform.GetPoint(), closerToTransform.GetPoint() - (Vector2)transform.position, radius, checkMask); 
                         Physics2D.queriesStartInColliders = true;
                         
                         Physics2D.queriesStartInColliders = false;
                         RaycastHit2D fartherFromTransformHit = 
-                            Physics2D.Raycast(fartherFromTransform.GetPoint(), fartherFromTransform.GetPoint() - (Vector2)transform.position, checkMask); 
+                            Physics2D.Raycast(fartherFromTransform.GetPoint(), fartherFromTransform.GetPoint() - (Vector2)transform.position, radius, checkMask); 
                         Physics2D.queriesStartInColliders = true;
                         
-                        if (closerToTransformHit.collider.gameObject == fartherFromTransform.GetGameObject() || 
+                        if (closerToTransformHit && (closerToTransformHit.collider.gameObject == fartherFromTransform.GetGameObject() || 
                             (closerToTransformHit.collider.gameObject.tag == "Obstacle" &&
-                             fartherFromTransform.GetGameObject().tag == "Obstacle"))
+                             fartherFromTransform.GetGameObject().tag == "Obstacle")))
                         {
                             Triangle newMesh = new Triangle();
-                            newMesh.Initialize(fartherFromTransform.GetPoint(), closerToTransformHit.point, transform.localPosition);
+                            newMesh.Initialize(fartherFromTransform.GetPoint(), closerToTransformHit.point, transform.position);
                             if (fartherFromTransform == vertex1)
                             {
-                                newMesh.Initialize(fartherFromTransform.GetPoint(), closerToTransformHit.point, transform.localPosition);
+                                newMesh.Initialize(fartherFromTransform.GetPoint(), closerToTransformHit.point, transform.position);
                             }
                             else
                             {
-                                newMesh.Initialize(closerToTransformHit.point, fartherFromTransform.GetPoint(), transform.localPosition);
+                                newMesh.Initialize(closerToTransformHit.point, fartherFromTransform.GetPoint(), transform.position);
                             }
                             mesh.Add(newMesh);
                             
@@ -257,21 +257,21 @@ public class LightScript : MonoBehaviour
                             vertex1Prime = new Vertex();
                             vertex1Prime.Initialize(fartherFromTransform.GetGameObject(), fartherFromTransform.GetPoint());
                         }
-                        else if (fartherFromTransformHit.collider.gameObject == closerToTransform.GetGameObject() ||
+                        else if (fartherFromTransformHit && (fartherFromTransformHit.collider.gameObject == closerToTransform.GetGameObject() ||
                                  (fartherFromTransformHit.collider.gameObject.tag == "Obstacle" && 
-                                  closerToTransform.GetGameObject().tag == "Obstacle") )
+                                  closerToTransform.GetGameObject().tag == "Obstacle")))
                         {
                             Triangle newMesh = new Triangle();
-                            newMesh.Initialize(fartherFromTransformHit.point, closerToTransform.GetPoint(), transform.localPosition);
+                            newMesh.Initialize(fartherFromTransformHit.point, closerToTransform.GetPoint(), transform.position);
                             mesh.Add(newMesh);
                             vertex1 = vert[j];
                         }
-                        else if (closerToTransformHit.collider.gameObject == fartherFromTransformHit.collider.gameObject ||
+                        else if (closerToTransformHit && fartherFromTransformHit && (closerToTransformHit.collider.gameObject == fartherFromTransformHit.collider.gameObject ||
                                  (closerToTransformHit.collider.gameObject.tag == "Obstacle" && 
-                                  fartherFromTransformHit.collider.gameObject.tag == "Obstacle"))
+                                  fartherFromTransformHit.collider.gameObject.tag == "Obstacle")))
                         {
                             Triangle newMesh = new Triangle();
-                            newMesh.Initialize(fartherFromTransformHit.point, closerToTransformHit.point, transform.localPosition);
+                            newMesh.Initialize(fartherFromTransformHit.point, closerToTransformHit.point, transform.position);
                             mesh.Add(newMesh);
                             vertex1 = vert[j];
                             
@@ -301,7 +301,8 @@ public class LightScript : MonoBehaviour
         
             
         Triangle finalMesh = new Triangle();
-        finalMesh.Initialize(semiFinalVertex.GetPoint(), vertex1.GetPoint(), transform.localPosition);
+        finalMesh.Initialize(semiFinalVertex.GetPoint(), vertex1.GetPoint(), transform.position);
+        mesh.Add(finalMesh);
         
         foreach(Triangle tri in mesh)
         {
@@ -386,7 +387,7 @@ public class LightScript : MonoBehaviour
         RaycastHit2D hit2D = Physics2D.Raycast(transform.position, Vector2.up, radius, shadowCasterMask);
 
         Vertex newVertex = new Vertex();
-        newVertex.Initialize(hit2D.collider.gameObject, hit2D.point);
+        newVertex.Initialize(hit2D ? hit2D.collider.gameObject : gameObject, hit2D ? hit2D.point : (Vector2)transform.position + Vector2.up * radius);
         firstHit = new Vertex();
         firstHit = newVertex;
         

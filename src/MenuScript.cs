@@ -57,7 +57,7 @@ public class MenuScript : MonoBehaviour {
         InitializeList();
 
         if (reverseMenuOrder) {
-            allOptionsIndex = allOptions.Length - 1;
+            allOptionsIndex = visibleOptions.Length - 1;
             visibleOptionsIndex = visibleOptions.Length - 1;
         }
 

@@ -86,7 +86,7 @@ public class MissileScript : BombScript
             blast.enabled = true;
             blast.Explode();
             audioSource.Play();
-            transform.localScale.Set(1.0f, 1.0f, 1.0f);
+            transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
             GetComponent<Rigidbody2D>().isKinematic = true;
             bombCollider.enabled = false;

@@ -47,7 +47,7 @@ public class NodeMovementScript : MonoBehaviour {
         }
 
         NextNodeInCycle();
-        yield return StartCoroutine(MoveCycle());
+        StartCoroutine(MoveCycle());
     }
 
     IEnumerator MoveTowardsNode(int next)

@@ -810,7 +810,7 @@ public class PlayerController : AbstractExplosive {
 
         amountToMove.x = IncrementTowards(currentSpeed,hitDir.normalized.x*baseForce, horizontalSpeed);
         
-        Move(amountToMove);
+        Move(amountToMove * Time.deltaTime);
     }
 
     // * *PANIC RELATED CODE(MOVED TO PLAYER CONTROLLER)

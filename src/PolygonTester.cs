@@ -7,7 +7,7 @@ public class PolygonTester : MonoBehaviour {
 		if (GetComponent<BoxCollider2D>()) {
 			BoxCollider2D box = GetComponent<BoxCollider2D>();
 			// vertices of polygon must be in clockwise normal order
-			Vector2 pos = box.transform.position;
+			Vector2 pos = box.offset;
 			float w = box.size.x/2;
 			float h = box.size.y/2;
 			Vector2[] polygon = new Vector2[] {

@@ -84,7 +84,7 @@ public class TripLaserScript : MonoBehaviour {
                 break;
             case CardinalDirection.UP:
                 aimDirection = Vector2.up;
-                laserOrigin = new Vector2(originOffset, 0f);
+                laserOrigin = new Vector2(0f, originOffset);
                 line.SetPosition(0, laserOrigin);
                 break;
             case CardinalDirection.DOWN:

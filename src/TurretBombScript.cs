@@ -43,7 +43,7 @@ public class TurretBombScript : BombScript
     {
         base.Update();
 
-        if (Input.GetKeyDown(KeyCode.J))
+        if (Input.GetKeyDown(KeyCode.J) && !thrown)
         {
             Throw(Vector2.zero);
         }

@@ -43,6 +43,17 @@ public class CritterTests
         for (int i = 0; i < 30 && CritterManager.GetCritterCount() < 3; i++) Play.Wait(0.5f);
         Assert.Equal(3, CritterManager.GetCritterCount());
         Assert.Contains(Play.All<BirdScript>(), b => !birds.Contains(b) && b.transform.parent == spawner.transform);
+
+        // a spawner with more points than its maximum fills them only up to it
+        GameObject more = new GameObject("MoreSpawner");
+        more.SetActive(false);
+        CritterSpawnerScript four = more.AddComponent<CritterSpawnerScript>();
+        four.spawnPoints = spawner.spawnPoints;
+        four.critters = spawner.critters;
+        four.maxCritters = 4;
+        more.SetActive(true);
+        Play.Frames(1);
+        Assert.Equal(4, CritterManager.GetCritterCount());
         Play.NoErrors();
     }
 

@@ -66,10 +66,23 @@ public class DecorationTests
         Play.Frames(1);
         Assert.False(Lit(4.8f, -1.6f));
         Assert.True(Lit(4.2f, -1.46f) && Lit(4.8f, -2.2f));
+        // a player in the way of the shade's shadow rays, who casts no shadow, changes nothing
+        Play.Put(2, 4.6f, -1.75f);
+        Play.Frames(1);
+        Assert.False(Lit(4.8f, -1.6f));
+        Assert.True(Lit(4.2f, -1.46f) && Lit(4.8f, -2.2f));
         shade.SetActive(false);
         Play.Frames(1);
         Assert.True(Lit(4.8f, -1.6f));
         Assert.DoesNotContain("Something went wrong...?", Play.lines);
+        // with the beam gone nothing stands right above the lamp: no errors, and its light comes back with the beam
+        GameObject beam = Play.Named("LampBeam");
+        beam.SetActive(false);
+        Play.Frames(1);
+        Play.NoErrors();
+        beam.SetActive(true);
+        Play.Frames(1);
+        Assert.True(Lit(9.3f, -1.6f) && Lit(4.2f, -3.3f));
         Play.NoErrors();
     }
 
@@ -115,7 +128,7 @@ public class DecorationTests
         });
         Play.Frames(1);
         Mesh mesh = tester.GetComponent<MeshFilter>().mesh;
-        Assert.Equal(new Vector3[] { new Vector3(1, 1.5f, 0), new Vector3(3, 1.5f, 0), new Vector3(3, 0.5f, 0), new Vector3(1, 0.5f, 0) }, mesh.vertices);
+        Assert.Equal(new Vector3[] { new Vector3(-1, 0.5f, 0), new Vector3(1, 0.5f, 0), new Vector3(1, -0.5f, 0), new Vector3(-1, -0.5f, 0) }, mesh.vertices); // over the box, in its own space
         Assert.Equal(6, mesh.triangles.Length);
         AssertTriangulated(mesh, 2);
         Play.NoErrors();
@@ -162,6 +175,15 @@ public class DecorationTests
         Assert.Equal(new Rect(6.5f, 3, 1, 0.8f), drawnBox.rect);
         Assert.Equal(Color.red, ((Texture2D)drawnBox.texture).GetPixel(0, 0));
         Assert.Contains("Draw box", Play.lines);
+        BoxScript scaled = null; // a box scaled 2x with its collider off centre: the walls lie on the collider
+        Engine.Build(() =>
+        {
+            GameObject go = Game.Obj("ScaledBox", 2, 1);
+            go.transform.localScale = new Vector3(2, 2, 1);
+            Game.Box(go, 1, 0.5f).offset = new Vector2(0.5f, 0);
+            scaled = Game.Add<BoxScript>(go);
+        });
+        Assert.Equal(new[] { new Vector2(4, 1.5f), new Vector2(4, 0.5f) }, scaled.GetWall(face.RIGHT).points);
         Assert.DoesNotContain("Number of numbers divisible by 6: 150", Play.lines);
 
         // R1 loads the attic: the fader fades in from black, drawn over the whole screen

@@ -94,6 +94,15 @@ public class MenuTests
         Play.Press("Jump_1"); // factory
         Assert.Equal(2, Application.loadedLevel);
 
+        Play.Scene(0); // a menu in reverse order starts on its last line, and selects that line's option
+        Engine.Build(() => Game.Menu<MenuScript>("Reversed", null, null, 0, new[] { "backyard", "factory", "attic", "back" }, 3,
+            (o, i) => Game.Add<StageSelectOptionScript>(o), m => { m.reverseMenuOrder = true; m.active = true; }));
+        Play.Frames(1);
+        Assert.Equal(new[] { "backyard", "factory", "attic" }, Lines("Reversed"));
+        Assert.Equal(3, Highlighted("Reversed"));
+        Play.Press("Jump_1");
+        Assert.Equal(3, Application.loadedLevel);
+
         Play.Scene(0);
         Play.Press("DownArrow");
         Play.Press("DownArrow");

@@ -24,8 +24,8 @@ public class MoverTests
         Assert.Equal(-3f, Pos(p).x, 2);
         p.SetExternalAmountToMove(1, 0, 6);
         Assert.Equal(-2.9f, Pos(p).x, 3);
-        p.TakeMeleeHit(Vector2.left);
-        Assert.Equal(-3.067f, Pos(p).x, 3);
+        p.TakeMeleeHit(Vector2.left); // one frame of the knock-back speed
+        Assert.Equal(-2.903f, Pos(p).x, 3);
 
         p.SetAmountToMove(4, 0, 1); // a push sideways keeps the player running for a while without input
         Play.Wait(0.2f);

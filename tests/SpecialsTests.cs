@@ -105,6 +105,15 @@ public class SpecialsTests
         BombCounterScript.bombCount = 30; // room for the largest set (5, counted twice)
         for (int i = 0; i < 720 && !Play.Find<ItemCrateScript>(); i++) Play.Frames(1);
         Assert.NotNull(Play.Find<ItemCrateScript>());
+
+        // a wait that runs out while the game is paused (as for sudden death's notice) is waited again after it
+        Object.Destroy(Play.Find<ItemCrateScript>().gameObject);
+        Play.Frames(2);
+        GameManagerScript.paused = true;
+        Play.Wait(10.5f);
+        GameManagerScript.paused = false;
+        for (int i = 0; i < 720 && !Play.Find<ItemCrateScript>(); i++) Play.Frames(1);
+        Assert.NotNull(Play.Find<ItemCrateScript>());
         Play.NoErrors();
     }
 
@@ -261,6 +270,7 @@ public class SpecialsTests
     public void J19_GhostStunnedLosesTarget()
     {
         Match();
+        Game.prefabs["GhostBomb"].GetComponent<GhostBombScript>().ghostWooSFX = null; // a ghost with no sound chases all the same
         Give(1, "GhostCrate");
         var ghost = Throw(1).GetComponent<GhostBombScript>();
         Play.Axis("Horizontal_2", -1); // player 2 turns to face it
@@ -373,6 +383,9 @@ public class SpecialsTests
         Assert.True(turret.GetThrown());
         Assert.Null(turret.transform.parent);
         Play.Release("Throw_1");
+        int throws = AudioSource.played.Count(c => c.name == "throw");
+        Play.Press("J"); // but not one already thrown
+        Assert.Equal(throws, AudioSource.played.Count(c => c.name == "throw"));
         Play.NoErrors();
     }
 }

@@ -135,6 +135,16 @@ public class TrapTests
         Assert.True(first == null);
         Play.Frames(2);
         Assert.Single(Bombs(-6));
+
+        // spawning on play as well: still one bomb a cycle
+        spawner.gameObject.SetActive(false);
+        spawner.spawnOnPlay = true;
+        GameObject both = Object.Instantiate(spawner.gameObject);
+        both.SetActive(true);
+        while (Bombs(-6).Length > 0 && frames++ < 1500) Play.Frames(1);
+        while (Bombs(-6).Length == 0 && frames++ < 1600) Play.Frames(1);
+        Play.Frames(2);
+        Assert.Single(Bombs(-6));
         Play.NoErrors();
     }
 

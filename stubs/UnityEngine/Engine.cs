@@ -108,7 +108,9 @@ namespace UnityEngine
             Call("Update");
             RunRoutines();
             Call("LateUpdate");
+            GUI.insideOnGUI = true;
             Call("OnGUI");
+            GUI.insideOnGUI = false;
             foreach (var b in Behaviours()) Send(b, "OnDrawGizmos");
             foreach (var d in destroys.Where(d => d.Value <= Time.time).ToList())
             {

@@ -155,15 +155,22 @@ namespace UnityEngine
         public static GUISkin skin = new GUISkin();
         public static readonly List<GUIDrawn> drawn = new List<GUIDrawn>();
 
+        internal static bool insideOnGUI;
+
         internal static void BeginFrame() { drawn.Clear(); }
+
+        // As in the engine, GUI functions may only be called from OnGUI.
+        static void CheckInsideOnGUI() { if (!insideOnGUI) throw new System.ArgumentException("You can only call GUI functions from inside OnGUI."); }
 
         public static void Box(Rect position, GUIContent content)
         {
+            CheckInsideOnGUI();
             drawn.Add(new GUIDrawn { kind = "Box", rect = position, texture = skin.box.normal.background, text = content == null ? "" : content.text, color = color, depth = depth });
         }
 
         public static void DrawTexture(Rect position, Texture image)
         {
+            CheckInsideOnGUI();
             if (image == null) { Debug.LogWarning("null texture passed to GUI.DrawTexture"); return; }
             drawn.Add(new GUIDrawn { kind = "DrawTexture", rect = position, texture = image, text = "", color = color, depth = depth });
         }
