@@ -356,7 +356,7 @@ public class BombScript : AbstractExplosive
 
     public bool GetSprite()
     {
-        return (bool)sprite;
+        return sprite;
     }
 
     public bool GetSpriteRenderer()
@@ -459,7 +459,7 @@ public class BombScript : AbstractExplosive
         return player;
     }
 
-    // SetForce sets the force on the Y axis (useForce = true) or velocity (useForce = false) so bomb moves in that axis
+    // SetVerticalForce sets the force on the Y axis (useForce = true) or velocity (useForce = false) so bomb moves in that axis
     public virtual void SetVerticalForce(float yForce, bool useForce=false)
     {
         if (useForce) {

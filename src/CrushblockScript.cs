@@ -130,9 +130,9 @@ public class CrushblockScript : MonoBehaviour {
 			// Example: other at y 0 with height 1 has its top at 0.5; this block at y 2 with
 			// height 1 has its bottom at 1.5, so the other counts as underneath.
 			float objTop = other.position.y + other.gameObject.GetComponent<BoxCollider2D>().size.y/2f;
-			float DestructTerrainBottom = transform.position.y - GetComponent<BoxCollider2D>().size.y/2f;
+			float crushblockBottom = transform.position.y - GetComponent<BoxCollider2D>().size.y/2f;
 			
-			if (objTop < DestructTerrainBottom)
+			if (objTop < crushblockBottom)
 			{
 				return true;
 			}

@@ -64,12 +64,12 @@ public class DestructibleTerrainScript : AbstractExplosive {
 				damage = 0;
 			}
 			
-			int conditionLoss = condition - damage;
+			int remainingCondition = condition - damage;
 			// True only when damage is positive, so a zero hit changes nothing except the trigger
 			// check.
-			if (conditionLoss < condition)
+			if (remainingCondition < condition)
 			{
-				if (conditionLoss <= 0)
+				if (remainingCondition <= 0)
 				{
 					condition = 0;
 					Explode(dir);

@@ -19,7 +19,7 @@ public class DustEffectScript : MonoBehaviour {
 	}
 
 	/**
-	 * Sets the animation's trigger and begins showing the drone
+	 * Sets the animation's trigger and begins showing the dust
 	 * effect, if it's ready.
 	 * @param animationName the trigger for the right animation
 	 */

@@ -187,10 +187,10 @@ public class GameManagerScript : MonoBehaviour {
 		}
 		
 		if(Input.GetKeyDown(KeyCode.T)) {
-			if(Time.timeScale == 1f) {
+			if(Time.timeScale == normalTimeScale) {
 				Time.timeScale = 0.08f;
 			}	else {
-				Time.timeScale = 1f;
+				Time.timeScale = normalTimeScale;
 			}
 		}
 		
@@ -481,7 +481,7 @@ public class GameManagerScript : MonoBehaviour {
 	
 	public void ReloadLevelImmediately() {
 		if(paused == true) {
-			Time.timeScale = 1;
+			Time.timeScale = normalTimeScale;
 			Application.LoadLevel(currentLevelIndex);
 		}
 	}

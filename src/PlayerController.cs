@@ -434,7 +434,7 @@ public class PlayerController : AbstractExplosive {
         
             float inputAxisY = Mathf.Sign(moveAmountY);
             
-            float startX = position.x + centre.x - size.x/2 + size.x/2 *i; //sets x-start to left edge, centre, middle edge
+            float startX = position.x + centre.x - size.x/2 + size.x/2 *i; //sets x-start to left edge, centre, right edge
             float startY = position.y + centre.y + size.y/2*inputAxisY; //sets y-start to top or bottom edge 
 
             ray = new Ray2D(new Vector2(startX, startY + skin*Mathf.Sign(inputAxisY)), new Vector2(0, inputAxisY));
