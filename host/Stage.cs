@@ -12,7 +12,6 @@ public static partial class Game
     static partial void MakeSpecialBombs();
     static partial void MakeCrates();
     static partial void MakeCritters();
-    static partial void PlaceSpecials(int stage, Transform level);
     static partial void PlaceTerrain(int stage, Transform level);
     static partial void PlaceTraps(int stage, Transform level);
     static partial void PlaceMovers(int stage, Transform level);
@@ -120,7 +119,6 @@ public static partial class Game
         Sprite(crate, "crate");
         Add<SelfDestructScript>(crate);
 
-        PlaceSpecials(stage, level.transform);
         PlaceTerrain(stage, level.transform);
         PlaceTraps(stage, level.transform);
         PlaceMovers(stage, level.transform);

@@ -90,7 +90,6 @@ namespace UnityEngine
         }
 
         public void Translate(Vector3 translation) { position += rotation * translation; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
